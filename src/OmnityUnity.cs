@@ -51,13 +51,13 @@ internal static class OmnityUnity
 
 	public static void CreateTextureIfNeeded(ref UnityEngine.RenderTexture texture, int width, int height, int depth, UnityEngine.RenderTextureFormat format, bool useMipMap, int antiAliasing, UnityEngine.TextureWrapMode wrapMode, float mipMapBias, int anisoLevel, UnityEngine.FilterMode filterMode)
 	{
-		// Captured before the call below, because that call fills the field and would hide that
-		// this was a fresh texture.
-		bool needRebuild = texture == null;
+		// Captured before the call below, because that call fills the field and resizes it, which
+		// would hide that this is a fresh or rebuilt texture.
+		bool needRebuild = texture == null || width != texture.width || height != texture.height;
 		CreateTextureIfNeeded(ref texture, width, height, depth, format);
 
-		// Sampling settings are applied only to a texture created from null; a resize rebuild
-		// keeps Unity's defaults for these settings.
+		// Sampling settings are applied to every texture created here, from null or by a resize
+		// rebuild.
 		if (texture != null && needRebuild)
 		{
 			texture.useMipMap = useMipMap;

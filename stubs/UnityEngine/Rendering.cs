@@ -1,0 +1,57 @@
+// Stand-in for Unity's rendering objects (Mesh, MeshFilter, Material, Shader, RenderTexture):
+// plain data holders for what the renderer would consume; nothing is drawn.
+namespace UnityEngine {
+	public class Mesh : Object {
+		public Bounds bounds;
+	}
+
+	public class MeshFilter : Component {
+		public Mesh mesh;
+	}
+
+	public class Shader : Object {
+		/// <summary> A shader of that name; there is no renderer, so every name is found. </summary>
+		public static Shader Find(string name) {
+			return new Shader { name = name };
+		}
+	}
+
+	public class Material : Object {
+		public Shader shader;
+
+		public Material(Shader shader) {
+			this.shader = shader;
+		}
+	}
+
+	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, ARGBFloat, Default }
+	public enum TextureWrapMode { Repeat, Clamp }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+
+	public class Texture : Object {
+		public int width, height;
+		public TextureWrapMode wrapMode;
+		public float mipMapBias;
+		public int anisoLevel = 1;
+		public FilterMode filterMode = FilterMode.Bilinear;
+	}
+
+	public class RenderTexture : Texture {
+		public int depth;
+		public RenderTextureFormat format;
+		public bool useMipMap;
+		public int antiAliasing = 1;
+		public bool released;
+
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default) {
+			this.width = width;
+			this.height = height;
+			this.depth = depth;
+			this.format = format;
+		}
+
+		public void Release() {
+			released = true;
+		}
+	}
+}
