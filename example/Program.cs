@@ -3,6 +3,8 @@
 // Options: --source NAME
 using System;
 using System.Collections.Generic;
+using Common.Xml;
+using Explorer.Objects;
 using UnityEngine;
 
 Dictionary<string, string> options = new Dictionary<string, string>();
@@ -23,3 +25,18 @@ for (int frame = 1; frame <= 4; frame++) {
 	UnityHost.RunFrame();
 	System.Console.WriteLine("frame " + frame + ": source " + source.transform.localEulerAngles + ", follower " + follower.transform.localEulerAngles);
 }
+
+// The scene: two bodies seen by a camera, a view frustum on one and a line between them.
+Explorer.Camera.Camera camera = new Explorer.Camera.Camera { position = new Vector3d(0, 0, -1000) };
+SystemObject earth = new SystemObject("earth", null) { objectRadius = 6371 };
+SystemObject moon = new SystemObject("moon", earth) { localPosition = new Vector3d(384400, 0, 0), objectRadius = 1737 };
+ViewFrustum frustum = ViewFrustum.Parse(XmlElement.Parse("<viewFrustum id=\"camera\" fieldOfView=\"40\" length=\"5000\" sets=\"instruments\"/>"), moon);
+LineBetweenObjects line = new LineBetweenObjects { systemObjectA = earth, systemObjectB = moon, minusRadiusA = true, minusRadiusB = true };
+earth.PreCameraUpdate(camera);
+moon.PreCameraUpdate(camera);
+frustum.PostCameraUpdate(camera);
+line.PostCameraUpdate(camera);
+UnityHost.RunFrame();
+System.Console.WriteLine("frustum vertices: " + GameObject.Find("moon viewFrustum").GetComponent<MeshFilter>().mesh.vertices.Length
+	+ ", line vertices: " + string.Join(" ", GameObject.Find("earth - moon measurement line").GetComponent<MeshFilter>().mesh.vertices)
+	+ ", set instruments: " + ObjectSetManager.Get().GetObjectSet("instruments").components.Count + " component");

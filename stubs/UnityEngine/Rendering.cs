@@ -1,8 +1,24 @@
 // Stand-in for Unity's rendering objects (Mesh, MeshFilter, Material, Shader, RenderTexture):
 // plain data holders for what the renderer would consume; nothing is drawn.
 namespace UnityEngine {
+	public enum MeshTopology { Triangles, Lines, Points }
+
 	public class Mesh : Object {
 		public Bounds bounds;
+		public Vector3[] vertices;
+		public Color[] colors;
+		public int[] indices;
+		public MeshTopology topology;
+
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) {
+			this.indices = indices;
+			this.topology = topology;
+		}
+	}
+
+	public class MeshRenderer : Component {
+		public bool enabled = true;
+		public Material material;
 	}
 
 	public class MeshFilter : Component {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Explorer.Objects
 {
-  public class LineBetweenObjects : AbstractObject
+  public class LineBetweenObjects : Object
   {
     private WeakSystemObject _systemObjectA;
     private WeakSystemObject _systemObjectB;

@@ -408,6 +408,7 @@ namespace Explorer.Objects
 		public override void Update()
 		{
 			_colorControl.Update();
+			_alphaModifierControl.Update();
 		}
 		
 		public override void PostCameraUpdate(Explorer.Camera.Camera explorerCamera)
