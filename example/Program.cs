@@ -40,3 +40,17 @@ UnityHost.RunFrame();
 System.Console.WriteLine("frustum vertices: " + GameObject.Find("moon viewFrustum").GetComponent<MeshFilter>().mesh.vertices.Length
 	+ ", line vertices: " + string.Join(" ", GameObject.Find("earth - moon measurement line").GetComponent<MeshFilter>().mesh.vertices)
 	+ ", set instruments: " + ObjectSetManager.Get().GetObjectSet("instruments").components.Count + " component");
+
+// Orbit lines: the moon's osculating orbit around the earth, faded in over a few frames.
+earth.objectMass = 5.972e24;
+moon.localVelocity = new Vector3d(0, 1.018, 0);
+OrbitLine orbitLine = OrbitLine.Parse(XmlElement.Parse("<orbitLine id=\"moon orbit\" segments=\"12\"/>"), moon);
+camera.position = new Vector3d(0, 0, -2e6);
+for (int frame = 0; frame < 3; frame++) {
+	earth.PreCameraUpdate(camera);
+	moon.PreCameraUpdate(camera);
+	orbitLine.PostCameraUpdate(camera);
+	UnityHost.RunFrame();
+}
+Mesh orbitMesh = GameObject.Find("moon orbit line").GetComponent<MeshFilter>().mesh;
+System.Console.WriteLine("orbit line, first vertices relative to the moon: " + string.Join(" ", orbitMesh.vertices[0], orbitMesh.vertices[2], orbitMesh.vertices[4], orbitMesh.vertices[6]));

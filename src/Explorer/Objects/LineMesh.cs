@@ -29,9 +29,6 @@ namespace Explorer.Objects {
             set { meshRenderer.enabled = value; }
         }
 
-        public Vector3[] vertices { get { return mesh.vertices; } }
-        public Color[] colors { get { return mesh.colors; } }
-
         public void SetVertices(ref Vector3[] vertices, ref Color[] colors) {
             mesh.vertices = (Vector3[])vertices.Clone();
             mesh.colors = (Color[])colors.Clone();

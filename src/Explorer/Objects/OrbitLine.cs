@@ -189,15 +189,14 @@ namespace Explorer.Objects {
 
                 if(orbit.isValid) {
                     color.a = thisAlpha;
-                    Vector3d parentWorldPosition = orbitParent.worldPosition;
                     if (orbit.isCircular || orbit.isElliptical || orbit.isKeplerian) {
 
                         for (int i = 0; i < _segments; i++) {
                             // Bias around periapsis.
                             double theta = Math.PI * (1.0 - Math.Cos((double)i / (double)_segments * Math.PI)) + orbit.theta;
 
-                            // Vertices are relative to this body, not the parent, for closed
-                            // orbits; the open-orbit branches below add the parent position back.
+                            // Vertices are relative to this body, not the parent, in every
+                            // branch.
                             Vector3d newposition = orbitParent.worldPosition - parent.worldPosition;
                             float ix = 0f;
 
@@ -238,7 +237,6 @@ namespace Explorer.Objects {
                                 newposition += orbit.ParabolicRadialVectorFromGeometricAngle(f);
                             }
 
-                            newposition += parentWorldPosition;
                             vertices[i * 2] = newposition;
                             colors[i * 2] = color;
                             colors[i * 2].a *= (float)i / (float)_segments;
@@ -266,7 +264,6 @@ namespace Explorer.Objects {
                             } else {
                                 newposition += orbit.HyperbolicRadialVectorFromGeometricAngle(f);
                             }
-                            newposition += parentWorldPosition;
                             vertices[i * 2] = newposition;
                             colors[i * 2] = color;
                             colors[i * 2].a *= (float)i / (float)_segments;
