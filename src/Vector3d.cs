@@ -34,6 +34,16 @@ public struct Vector3d
 	public static Vector3d operator -( Vector3d a, Vector3d b ) { return new Vector3d( a.x - b.x, a.y - b.y, a.z - b.z ); }
 	public static Vector3d operator *( Vector3d a, double d ) { return new Vector3d( a.x * d, a.y * d, a.z * d ); }
 
+	public static Vector3d Cross( Vector3d a, Vector3d b )
+	{
+		return new Vector3d( a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x );
+	}
+
+	public static double Dot( Vector3d a, Vector3d b )
+	{
+		return a.x * b.x + a.y * b.y + a.z * b.z;
+	}
+
 	public static implicit operator UnityEngine.Vector3( Vector3d v )
 	{
 		return new UnityEngine.Vector3( (float)v.x, (float)v.y, (float)v.z );

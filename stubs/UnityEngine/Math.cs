@@ -110,6 +110,40 @@ namespace UnityEngine {
 			return AngleAxis(y, 0, 1, 0) * AngleAxis(x, 1, 0, 0) * AngleAxis(z, 0, 0, 1);
 		}
 
+		/// <summary> The rotation that turns the z axis to forward, keeping y towards up (0, 1, 0). </summary>
+		public static Quaternion LookRotation(Vector3 forward) {
+			Vector3 z = forward.normalized, x = Vector3.Cross(Vector3.up, z).normalized, y = Vector3.Cross(z, x);
+			float trace = x.x + y.y + z.z, s;
+			if (trace > 0f) {
+				s = (float)Math.Sqrt(trace + 1f) * 2f;
+				return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s);
+			} else if (x.x > y.y && x.x > z.z) {
+				s = (float)Math.Sqrt(1f + x.x - y.y - z.z) * 2f;
+				return new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s);
+			} else if (y.y > z.z) {
+				s = (float)Math.Sqrt(1f + y.y - x.x - z.z) * 2f;
+				return new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s);
+			}
+			s = (float)Math.Sqrt(1f + z.z - x.x - y.y) * 2f;
+			return new Quaternion((z.x + x.z) / s, (z.y + y.z) / s, 0.25f * s, (x.y - y.x) / s);
+		}
+
+		/// <summary> Spherical interpolation along the shorter arc, t clamped to 0..1. </summary>
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
+			t = Mathf.Clamp01(t);
+			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w, sign = dot < 0f ? -1f : 1f;
+			dot *= sign;
+			float wa = 1f - t, wb = t * sign;
+			if (dot < 0.9995f) {
+				float angle = (float)Math.Acos(dot), sin = Mathf.Sin(angle);
+				wa = Mathf.Sin((1f - t) * angle) / sin;
+				wb = Mathf.Sin(t * angle) / sin * sign;
+			}
+			Quaternion q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+		}
+
 		private static Quaternion AngleAxis(float degrees, float ax, float ay, float az) {
 			float half = degrees * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(half);
 			return new Quaternion(ax * s, ay * s, az * s, Mathf.Cos(half));

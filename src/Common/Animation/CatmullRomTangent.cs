@@ -32,6 +32,7 @@ public class CatmullRomTangent : IVelocityTransform
 		writer.Write( string.Empty.PadLeft( depth, '\t' ) );
 
 		writer.Write( "<transform type=\"CatmullRomTangent\"" );
+		writer.Write( " multiplier=\"" + multiplier.ToString( "R", System.Globalization.CultureInfo.InvariantCulture ) + "\"" );
 		
 		writer.Write("/>");
 		
@@ -44,7 +45,7 @@ public class CatmullRomTangent : IVelocityTransform
 
 	/// <summary>
 	/// For example, with neighbours at (0,0,0) and (4,0,0) at times 1 and 3 and a multiplier of 1,
-	/// the result is (8,0,0).
+	/// the result is (2,0,0).
 	/// </summary>
 	public Vector3d TransformVelocity( Vector3d local, SpatialTrack parentTrack, int index )
 	{
@@ -62,7 +63,7 @@ public class CatmullRomTangent : IVelocityTransform
 		var previousPosition = keyPrevious.positionKey.GetPosition( parentTrack, index - 1 );
 		var subsequentPosition = keySubsequent.positionKey.GetPosition( parentTrack, index + 1 );
 		
-		var centeredFiniteDifferenceVelocity = (subsequentPosition - previousPosition) * (timeSubsequent - timePrevious);
+		var centeredFiniteDifferenceVelocity = (subsequentPosition - previousPosition) * (1.0 / (timeSubsequent - timePrevious));
 
 		return centeredFiniteDifferenceVelocity * multiplier;
 	}

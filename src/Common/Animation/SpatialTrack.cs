@@ -33,7 +33,8 @@ namespace Common.Animation
 		/// </summary>
 		private static CubicHermiteSpline spline = null;
 		/// <summary>
-		/// The time interval parameter is not used when setting up the spline.
+		/// Velocities are scaled by the time interval into tangents per unit of the normalised
+		/// parameter.
 		/// </summary>
 		private static void SetupSpline( Vector3d p0, Vector3d v0, Vector3d p1, Vector3d v1, double timeInterval )
 		{
@@ -42,8 +43,8 @@ namespace Common.Animation
 
 			spline.pointA = p0;
 			spline.pointB = p1;
-			spline.tangentA = v0;
-			spline.tangentB = v1;
+			spline.tangentA = v0 * timeInterval;
+			spline.tangentB = v1 * timeInterval;
 		}
 
 		#endregion Internal Constructors
@@ -254,12 +255,12 @@ namespace Common.Animation
 					SetupSpline( position1, velocity1, position2, velocity2, time2 - time1 );
 
 					// Normalized segment parameter; for example, keys at 0 and 4 sampled at 1 give
-					// t = 0.25. The tangents are used unscaled by the segment length.
+					// t = 0.25. The sampled velocity is scaled back by the segment length.
 					var t = (time - time1) / (time2 - time1);
 					if( t < 0.0 || t > 1.0 )
 						throw new Exception( "Spline parameter outside normalized interval. Tell Pat!" );
 					position = spline.Interpolate( t );
-					velocity = spline.InterpolateVelocity( t );
+					velocity = spline.InterpolateVelocity( t ) * ( 1.0 / ( time2 - time1 ) );
 					return;
 				}
 			}

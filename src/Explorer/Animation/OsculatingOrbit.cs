@@ -28,17 +28,17 @@ namespace Explorer.Animation {
 
         public void UpdateFromStateVector(Vector3d r, Vector3d v, double mass) {
             double mu = G * mass;
-            Vector3d h = Cross(r, v);
+            Vector3d h = Vector3d.Cross(r, v);
             isValid = mu > 0.0 && r.magnitude > 0.0 && h.magnitude > 0.0;
             if (!isValid)
                 return;
-            Vector3d e = Cross(v, h) * (1.0 / mu) - r.normalized;
+            Vector3d e = Vector3d.Cross(v, h) * (1.0 / mu) - r.normalized;
             eccentricity = e.magnitude;
-            semiLatusRectum = Dot(h, h) / mu;
+            semiLatusRectum = Vector3d.Dot(h, h) / mu;
             // A circular orbit has no periapsis: its sweep starts at the body.
             periapsisDirection = eccentricity < tolerance ? r.normalized : e.normalized;
-            normalDirection = Cross(h.normalized, periapsisDirection);
-            theta = Math.Atan2(Dot(r, normalDirection), Dot(r, periapsisDirection));
+            normalDirection = Vector3d.Cross(h.normalized, periapsisDirection);
+            theta = Math.Atan2(Vector3d.Dot(r, normalDirection), Vector3d.Dot(r, periapsisDirection));
         }
 
         public Vector3d EllipticalRadialVectorFromGeometricAngle(double angle) {
@@ -72,14 +72,6 @@ namespace Explorer.Animation {
         private Vector3d ConicPoint(double angle) {
             double radius = semiLatusRectum / (1.0 + eccentricity * Math.Cos(angle));
             return (periapsisDirection * Math.Cos(angle) + normalDirection * Math.Sin(angle)) * radius;
-        }
-
-        private static Vector3d Cross(Vector3d a, Vector3d b) {
-            return new Vector3d(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
-
-        private static double Dot(Vector3d a, Vector3d b) {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
         }
     }
 

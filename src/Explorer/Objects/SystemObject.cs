@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Common;
 using EcmaScript;
 using Explorer.Camera;
@@ -32,9 +33,13 @@ namespace Explorer.Objects {
         public DependentState<double> distanceToCamera = new DependentState<double>(0.0);
         public double distanceToMainCamera;
 
+        /// <summary> Every body made, by id; a body made later under the same id takes its place. </summary>
+        public static Dictionary<string, WeakSystemObject> library = new Dictionary<string, WeakSystemObject>();
+
         public SystemObject(string id, SystemObject parent) {
             _id = id;
             this.parent = parent;
+            library[id] = this;
         }
 
         public string id { get { return _id; } }
