@@ -1,6 +1,6 @@
 // The start: does the Unity host's part on the stand-in (builds a scene, adds the project's real
 // classes, runs frames) and prints what they do.
-// Options: --source NAME
+// Options: --source NAME, --database FILE (a star database in the OLD format)
 using System;
 using System.Collections.Generic;
 using Common.Xml;
@@ -54,3 +54,14 @@ for (int frame = 0; frame < 3; frame++) {
 }
 Mesh orbitMesh = GameObject.Find("moon orbit line").GetComponent<MeshFilter>().mesh;
 System.Console.WriteLine("orbit line, first vertices relative to the moon: " + string.Join(" ", orbitMesh.vertices[0], orbitMesh.vertices[2], orbitMesh.vertices[4], orbitMesh.vertices[6]));
+
+// The star database: loaded from a file and looked up.
+string databaseFile = Option("database", null);
+if (databaseFile != null) {
+	Explorer.Utility.MetaDatabase stars = new Explorer.Utility.MetaDatabase("stars", "file://" + System.IO.Path.GetFullPath(databaseFile), "OLD");
+	System.Console.WriteLine("database: " + stars.ObjectCount() + " entries");
+	if (stars.ObjectCount() > 0)
+		System.Console.WriteLine("51 pegasi at " + stars.Get("51 pegasi")["position"]
+		+ ", misspelt \"trapist 1\" finds " + string.Join(", ", stars.SearchWithDistance("id", "trapist 1", 0, "displayName"))
+		+ ", distance HD-209458 to 51-PEG " + stars.DistanceBetweenTwoDBEntries("HD-209458", "51-PEG") + " km");
+}

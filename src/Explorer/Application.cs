@@ -6,6 +6,13 @@ namespace Explorer {
         /// <summary> Scales the highest alpha of the orbit lines. </summary>
         public static float _maxAlphaMultiplier = 1f;
 
+        /// <summary> Where $SERVERURL points: the content server, or a file:// folder. </summary>
+        public string serverUrl = "http://localhost";
+
+        public string ProcessUrl(string url) {
+            return url.Replace("$SERVERURL", serverUrl);
+        }
+
         public static Application Get() {
             if (instance == null)
                 instance = new Application();

@@ -36,10 +36,21 @@ namespace UnityEngine {
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
+		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+		}
+	}
+
+	public struct Vector2 {
+		public float x, y;
+
+		public Vector2(float x, float y) {
+			this.x = x;
+			this.y = y;
 		}
 	}
 

@@ -99,9 +99,8 @@ namespace Explorer.Utility {
 			output += "\n\nMax Length = " + longest + " AVG(" + totalLength + ", " + count + ") = " + avgLengthOfStarNames;
 			foreach (DictionaryEntry entry2 in this.items) {
 				string work = entry2.Key.ToString();
-				// Compares against the literal 10, not the average just computed, so the "More
-				// than avarage" list ignores avgLengthOfStarNames.
-				if (work.Length > 10) {
+				// Names longer than the average just computed are listed.
+				if (work.Length > avgLengthOfStarNames) {
 					output += "\n More than avarage=" + work;
 				}
 			}
@@ -215,8 +214,9 @@ namespace Explorer.Utility {
 			}
 			foreach (DictionaryEntry entry in this.items) {
 				DynamicObject value = (DynamicObject)entry.Value;
-				// Returns true as soon as any row has a pl_name attribute, whatever objName is.
-				if (value.GetAttribute("pl_name") != null) {
+				// Also true for a row whose pl_name is objName, compared case-insensitively as Get
+				// compares.
+				if (value.GetAttribute("pl_name") != null && value.GetAttribute("pl_name").ToString().ToUpper() == objName.ToUpper()) {
 					return true;
 				}
 			}

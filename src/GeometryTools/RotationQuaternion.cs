@@ -1,0 +1,13 @@
+namespace GeometryTools {
+	/// <summary> A double-precision rotation quaternion; w is the scalar part. </summary>
+	public class RotationQuaternion {
+		public double x, y, z, w;
+
+		public RotationQuaternion(double x, double y, double z, double w) {
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+	}
+}
