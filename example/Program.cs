@@ -1,6 +1,6 @@
 // The start: does the Unity host's part on the stand-in (builds a scene, adds the project's real
 // classes, runs frames) and prints what they do.
-// Options: --source NAME, --database FILE (a star database in the OLD format)
+// Options: --source NAME, --database FILE (a star database in the OLD format), --video FILE
 using System;
 using System.Collections.Generic;
 using Common.Xml;
@@ -64,4 +64,17 @@ if (databaseFile != null) {
 		System.Console.WriteLine("51 pegasi at " + stars.Get("51 pegasi")["position"]
 		+ ", misspelt \"trapist 1\" finds " + string.Join(", ", stars.SearchWithDistance("id", "trapist 1", 0, "displayName"))
 		+ ", distance HD-209458 to 51-PEG " + stars.DistanceBetweenTwoDBEntries("HD-209458", "51-PEG") + " km");
+}
+
+// Video playback: a clip loaded through the video plug-in and played for some frames.
+string videoFile = Option("video", null);
+if (videoFile != null) {
+	new GameObject("images", typeof(BaseImageCollection));
+	VideoAVPRO video = new VideoAVPRO { filename = System.IO.Path.GetFullPath(videoFile) };
+	video.Load(VideoBase.State.Playing);
+	for (int frame = 1; frame <= 30; frame++) {
+		UnityHost.RunFrame();
+		if (frame % 10 == 0)
+			System.Console.WriteLine("video " + video.loadingState + ", " + video.state + ": " + video.timeSeconds.ToString("0.00") + " s of " + video.durationSeconds.ToString("0.00") + " s (frame " + video.timeFrames + " of " + video.durationFrames + ")");
+	}
 }

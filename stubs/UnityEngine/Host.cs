@@ -40,3 +40,17 @@ namespace UnityEngine {
 		}
 	}
 }
+
+namespace UnityEngine {
+	public enum RuntimePlatform { WindowsPlayer, WindowsEditor, OSXPlayer, LinuxPlayer }
+
+	public static class Application {
+		/// <summary> The platform this runs on. </summary>
+		public static RuntimePlatform platform {
+			get {
+				return System.OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+					: System.OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+			}
+		}
+	}
+}

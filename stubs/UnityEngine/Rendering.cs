@@ -34,6 +34,7 @@ namespace UnityEngine {
 
 	public class Material : Object {
 		public Shader shader;
+		public Texture mainTexture;
 
 		public Material(Shader shader) {
 			this.shader = shader;
@@ -59,6 +60,9 @@ namespace UnityEngine {
 		public int antiAliasing = 1;
 		public bool released;
 
+		/// <summary> The render target; there is no renderer, so nothing draws into it. </summary>
+		public static RenderTexture active;
+
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default) {
 			this.width = width;
 			this.height = height;
@@ -68,6 +72,15 @@ namespace UnityEngine {
 
 		public void Release() {
 			released = true;
+		}
+	}
+}
+
+namespace UnityEngine {
+	public static class Graphics {
+		/// <summary> Copies nothing: there is no renderer. The target becomes the active one. </summary>
+		public static void Blit(Texture source, RenderTexture dest, Material mat) {
+			RenderTexture.active = dest;
 		}
 	}
 }
