@@ -13,8 +13,8 @@ public class MetaDatabaseTests {
 		using (BinaryWriter w = new BinaryWriter(File.Create(path))) {
 			void Text(string s) { byte[] b = System.Text.Encoding.UTF8.GetBytes(s); w.Write((byte)b.Length); w.Write(b); }
 			w.Write(magic);
-			w.Write((ushort)4);
-			foreach ((sbyte type, string name) in new (sbyte, string)[] { (1, "displayName"), (-1, "pl_hostname"), (8, "position"), (1, "pl_name") }) {
+			w.Write((ushort)5);
+			foreach ((sbyte type, string name) in new (sbyte, string)[] { (1, "displayName"), (-1, "pl_hostname"), (8, "position"), (1, "pl_name"), (11, "st_color") }) {
 				w.Write(type);
 				Text(name);
 			}
@@ -24,6 +24,7 @@ public class MetaDatabaseTests {
 				Text(id); Text(name); Text(host);
 				w.Write(x); w.Write(y); w.Write(3.0);
 				Text(name + " b");
+				w.Write(new byte[] { 255, (byte)(x * 50), 0 });
 			}
 		}
 		return "file://" + path;
@@ -70,7 +71,10 @@ public class MetaDatabaseTests {
 	[Fact]
 	public void AWrongMagicNumberThrowsAndAFailedDownloadLoadsNothing() {
 		Assert.Throws<ApplicationException>(() => new MetaDatabase("stars", OldDatabase(42), "OLD"));
-		Assert.Equal(0, new MetaDatabase("stars", "file:///nonexistent/stars.db", "OLD").entryCount);
+		MetaDatabase empty = new MetaDatabase("empty", "file:///nonexistent/stars.db", "OLD");
+		Assert.Equal(0, empty.entryCount);
+		empty.Print(Path.GetTempPath());
+		Assert.EndsWith("AVG(0, 0) = 0", File.ReadAllText(Path.Combine(Path.GetTempPath(), "databaseempty.txt")));
 	}
 
 	[Fact]
@@ -114,6 +118,7 @@ public class MetaDatabaseTests {
 		db.Print(folder);
 		string report = File.ReadAllText(Path.Combine(folder, "databaseprint.txt"));
 		Assert.Contains("displayName=Kepler Alpha", report);
+		Assert.Contains("st_color=RGBA(255.000, 200.000, 0.000, 1.000)", report);
 		Assert.Contains("Max Length = 7 AVG(18, 3) = 6", report);
 		Assert.Equal(new[] { "KOI-333" }, report.Split('\n').Where(l => l.Contains("More than avarage")).Select(l => l.Split('=')[1]));
 	}

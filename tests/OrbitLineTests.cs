@@ -56,7 +56,15 @@ public class OrbitLineTests {
 		hyperbola.UpdateFromStateVector(new Vector3d(7000, 0, 0), new Vector3d(0, circularSpeed * 1.6, 0), EarthMass);
 		Assert.True(hyperbola.isHyperbolic && !hyperbola.isElliptical && !hyperbola.isParabolic);
 		// Periapsis, where the body is, half-way along the branch: relative to the body, not the origin.
-		Assert.True(((Vector3d)Frames(Orbit("hyperbolic", 1.6), 60).vertices[8]).magnitude < 1.0);
+		var hyperbolic = Orbit("hyperbolic", 1.6);
+		Vector3[] branch = Frames(hyperbolic, 60).vertices;
+		Assert.True(((Vector3d)branch[8]).magnitude < 1.0);
+		// The line ends far out along the far asymptote, the mirror of vertex 0 on the near one.
+		Assert.True(Math.Abs(branch[0].y) > 1e9);
+		Assert.Equal((1.0, -1.0), (Math.Round(branch[15].x / branch[0].x, 3), Math.Round(branch[15].y / branch[0].y, 3)));
+
+		hyperbolic.line.Dispose();
+		Assert.Null(GameObject.Find("hyperbolic orbit line"));
 	}
 
 	[Fact]

@@ -91,7 +91,10 @@ public class SceneTests {
 		Frame(camera, eye, frustum, 60);
 		Assert.Equal(0.5f, frustum.alphaModifier);
 		Assert.Equal(1f, frustum.color.b);
-		Assert.InRange(MeshOf("suppressed eye viewFrustum").colors[0].a, 0.05f, 0.2f);
+		Assert.Equal(0.8f * 0.5f, MeshOf("suppressed eye viewFrustum").colors[0].a, 3);
+
+		frustum.Dispose();
+		Assert.Null(GameObject.Find("suppressed eye viewFrustum"));
 	}
 
 	[Fact]

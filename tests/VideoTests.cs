@@ -8,6 +8,8 @@ using Xunit;
 public class VideoTests {
 	/// <summary> A 2 s, 64×48 clip at 30 frames a second, made once with ffmpeg. </summary>
 	static readonly string clip = Path.Combine(AppContext.BaseDirectory, "data", "test clip.mp4");
+	/// <summary> A 0.2 s, 32×24 clip, made the same way. </summary>
+	static readonly string smallClip = Path.Combine(AppContext.BaseDirectory, "data", "small clip.mp4");
 
 	static VideoAVPRO Loaded(string filename, VideoBase.State state) {
 		if (BaseImageCollection.Get() == null) new GameObject("images", typeof(BaseImageCollection));
@@ -25,12 +27,13 @@ public class VideoTests {
 		Material screen = new Material(Shader.Find("Unlit"));
 		VideoAVPRO video = Loaded(clip, VideoBase.State.Playing);
 		video.materials.Add(screen);
+		Frames(1);
 		Assert.Equal(VideoBase.LOADINGSTATE.LOADEDSUCCESS, video.loadingState);
 		Assert.Equal((2f, 60), ((float)Math.Round(video.durationSeconds, 1), video.durationFrames));
 
 		Frames(30);
 		Assert.Equal(0.5f, video.timeSeconds, 2);
-		Assert.InRange(video.timeFrames, 14, 15);
+		Assert.Equal(15, video.timeFrames);
 		video.Pause();
 		Frames(30);
 		Assert.Equal(0.5f, video.timeSeconds, 2);
@@ -64,8 +67,17 @@ public class VideoTests {
 		MediaPlayer.requiresVerticalFlip = true;
 		try {
 			VideoAVPRO video = Loaded(clip, VideoBase.State.Paused);
+			Material screen = new Material(Shader.Find("Unlit"));
+			video.materials.Add(screen);
+			Frames(1);
 			RenderTexture flipped = Assert.IsType<RenderTexture>(video.texture);
 			Assert.Equal((64, 48), (flipped.width, flipped.height));
+
+			video.filename = smallClip;
+			video.Load(VideoBase.State.Paused);
+			Frames(1);
+			RenderTexture reloaded = Assert.IsType<RenderTexture>(screen.mainTexture);
+			Assert.Equal((32, 24, false), (reloaded.width, reloaded.height, reloaded.released));
 			video.Destroy();
 		} finally {
 			MediaPlayer.requiresVerticalFlip = false;

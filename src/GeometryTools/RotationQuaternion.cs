@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace GeometryTools {
 	/// <summary> A double-precision rotation quaternion; w is the scalar part. </summary>
 	public class RotationQuaternion {
@@ -8,6 +10,10 @@ namespace GeometryTools {
 			this.y = y;
 			this.z = z;
 			this.w = w;
+		}
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})", x, y, z, w);
 		}
 	}
 }

@@ -53,6 +53,10 @@ namespace Ranger {
 			this.x = x;
 			this.y = y;
 		}
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
+		}
 	}
 
 	/// <summary> A double-precision rotation quaternion; w is the scalar part. </summary>

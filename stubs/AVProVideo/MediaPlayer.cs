@@ -1,6 +1,6 @@
 // Stand-in for the AVPro Video plug-in's player (RenderHeads.Media.AVProVideo): no decoder. It
-// reads a file's duration and frame size with TagLibSharp, runs a clock with the host's frames
-// while playing, loops or raises FinishedPlaying at the end, and gives a blank frame-sized
+// reads a file's duration and frame size with TagLibSharp, becomes ready on its next Update after
+// the open, runs a clock with the host's frames while playing, loops or raises FinishedPlaying at the end, and gives a blank frame-sized
 // texture. Only the members that the project calls.
 using System;
 using System.Collections.Generic;
@@ -51,8 +51,9 @@ namespace RenderHeads.Media.AVProVideo {
 		public bool m_AutoStart = true;
 		public readonly MediaPlayerEvent Events = new MediaPlayerEvent();
 
-		private bool canPlay, playing, looping;
-		private float durationMs, timeMs, volume = 1f;
+		private bool opening, autoPlayOnOpen, canPlay, playing, looping;
+		private float durationMs, volume = 1f;
+		private double timeMs;
 		private Texture frame;
 
 		public IMediaControl Control { get { return this; } }
@@ -70,14 +71,13 @@ namespace RenderHeads.Media.AVProVideo {
 				Events.Invoke(this, MediaPlayerEvent.EventType.Error, ErrorCode.LoadFailed);
 				return false;
 			}
-			canPlay = true;
-			Events.Invoke(this, MediaPlayerEvent.EventType.ReadyToPlay, ErrorCode.None);
-			if (autoPlay) Play();
+			opening = true;
+			autoPlayOnOpen = autoPlay;
 			return true;
 		}
 
 		public void CloseVideo() {
-			canPlay = playing = false;
+			opening = canPlay = playing = false;
 			timeMs = durationMs = 0f;
 			frame = null;
 		}
@@ -98,8 +98,15 @@ namespace RenderHeads.Media.AVProVideo {
 		}
 
 		void Update() {
+			if (opening) {
+				opening = false;
+				canPlay = true;
+				Events.Invoke(this, MediaPlayerEvent.EventType.ReadyToPlay, ErrorCode.None);
+				if (autoPlayOnOpen) Play();
+				return;
+			}
 			if (!playing) return;
-			timeMs += Time.deltaTime * 1000f;
+			timeMs += Time.deltaTime * 1000.0;
 			if (timeMs < durationMs) return;
 			if (looping) {
 				timeMs %= durationMs;
@@ -111,7 +118,7 @@ namespace RenderHeads.Media.AVProVideo {
 		}
 
 		bool IMediaControl.CanPlay() { return canPlay; }
-		float IMediaControl.GetCurrentTimeMs() { return timeMs; }
+		float IMediaControl.GetCurrentTimeMs() { return (float)timeMs; }
 		void IMediaControl.Seek(float ms) { timeMs = Math.Clamp(ms, 0f, durationMs); }
 		void IMediaControl.SetLooping(bool value) { looping = value; }
 		void IMediaControl.SetVolume(float value) { volume = value; }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity host's frame loop, Time and Debug. UnityHost.RunFrame is the
-// stand-in-only call that runs one frame: Update of every live MonoBehaviour, one step of each
-// started coroutine, then Time advanced.
+// stand-in-only call that runs one frame: the frame numbered, Update of every live MonoBehaviour,
+// one step of each started coroutine, then Time advanced.
 using System.Diagnostics;
 using System.Linq;
 
@@ -8,6 +8,7 @@ namespace UnityEngine {
 	public static class UnityHost {
 		public static void RunFrame(float deltaTime = 1f / 60f) {
 			Time.deltaTime = deltaTime;
+			Time.frameCount++;
 			MonoBehaviour[] behaviours = GameObject.live.ToArray().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray();
 			foreach (MonoBehaviour b in behaviours) {
 				if (b.enabled && !b.destroyed) MonoBehaviour.Call(b, "Update");
@@ -18,7 +19,6 @@ namespace UnityEngine {
 				}
 			}
 			Time.time += deltaTime;
-			Time.frameCount++;
 		}
 	}
 

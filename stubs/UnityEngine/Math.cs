@@ -52,6 +52,10 @@ namespace UnityEngine {
 			this.x = x;
 			this.y = y;
 		}
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+		}
 	}
 
 	public struct Bounds {
@@ -81,6 +85,10 @@ namespace UnityEngine {
 			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
 	}
 
 	public static class Mathf {
@@ -107,6 +115,10 @@ namespace UnityEngine {
 		}
 
 		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
+		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			return new Quaternion(

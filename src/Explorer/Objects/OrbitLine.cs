@@ -118,6 +118,9 @@ namespace Explorer.Objects {
                     orbitParent = null;
                     alpha = null;
                     orbit = null;
+                    if (lineMesh != null)
+                        lineMesh.Dispose();
+                    lineMesh = null;
                 }
             }
 
@@ -227,8 +230,8 @@ namespace Explorer.Objects {
                         double f = 0.0;
                         for (int i = 0; i < _segments; i++) {
                             Vector3d newposition = orbitParent.worldPosition - parent.worldPosition;
-                            // Both ends are nudged by a tiny fraction of a step; the i ==
-                            // _segments branch is never reached since i stays below _segments.
+                            // Both ends are nudged by a tiny fraction of a step; the far end
+                            // (i == _segments) is written after the loop.
                             if (i == 0) {
                                 newposition += orbit.ParabolicRadialVectorFromGeometricAngle(f + dt * 1e-5);
                             } else if (i == _segments) {
@@ -246,7 +249,7 @@ namespace Explorer.Objects {
                             }
                             f += dt;
                         }
-                        vertices[_segments * 2 - 1] = vertices[0];
+                        vertices[_segments * 2 - 1] = orbitParent.worldPosition - parent.worldPosition + orbit.ParabolicRadialVectorFromGeometricAngle(f - dt * 1e-5);
                         colors[_segments * 2 - 1] = color;
 
                     } else if (orbit.isHyperbolic) {
@@ -273,7 +276,7 @@ namespace Explorer.Objects {
                             }
                             f += dt;
                         }
-                        vertices[_segments * 2 - 1] = vertices[0];
+                        vertices[_segments * 2 - 1] = orbitParent.worldPosition - parent.worldPosition + orbit.HyperbolicRadialVectorFromGeometricAngle(f - dt * 1e-5);
                         colors[_segments * 2 - 1] = color;
                     }
                 }

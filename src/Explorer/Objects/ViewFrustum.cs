@@ -437,16 +437,13 @@ namespace Explorer.Objects
 				targetColor.a = Mathf.Lerp(targetColor.a, 0, fadeSpeed*deltaTime);
 			}
 			
-			// The modifier is applied after the fade, and the product is what is stored back for
-			// the next frame.
+			// The faded alpha is stored for the next frame before the modifier is applied to
+			// the drawn colour.
+			alpha[explorerCamera] = targetColor.a;
 			targetColor.a *= alphaModifier;
 			lineMesh.SetColorForAllVertices(targetColor);
 			
 			lineMesh.PostCameraUpdate(explorerCamera);
-
-			// Stored last so the next frame's fade starts from what was actually drawn for this
-			// camera.
-			alpha[explorerCamera] = targetColor.a;
 		}
 
 		public override void Show()
@@ -470,6 +467,9 @@ namespace Explorer.Objects
 					_colorControl = null;
 					_alphaModifierControl = null;
 					alpha = null;
+					if(lineMesh != null)
+						lineMesh.Dispose();
+					lineMesh = null;
 				}
 			}
             base.Dispose(disposing);

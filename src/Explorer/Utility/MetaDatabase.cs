@@ -94,8 +94,8 @@ namespace Explorer.Utility {
 					output += "\n   " + childEntry.Key.ToString() + "=" + childEntry.Value.ToString();
 				}
 			}
-			// Throws DivideByZeroException when items is empty, because count is still zero here.
-			avgLengthOfStarNames = totalLength / count;
+			// The average of no names is 0.
+			avgLengthOfStarNames = count == 0 ? 0 : totalLength / count;
 			output += "\n\nMax Length = " + longest + " AVG(" + totalLength + ", " + count + ") = " + avgLengthOfStarNames;
 			foreach (DictionaryEntry entry2 in this.items) {
 				string work = entry2.Key.ToString();
