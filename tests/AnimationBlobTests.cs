@@ -62,18 +62,21 @@ public class AnimationBlobTests {
 	[Fact]
 	public void RotationMatrixSlerpsTheStraddlingQuaternions() {
 		double h = Math.Sqrt(0.5);
-		QuaternionAnimationBlob blob = new QuaternionAnimationBlob(Blob(2, 0, 10,
-			new double[] { 0, 0, 0, 0, 1 },
-			new double[] { 10, 0, 0, h, h }));
-		Matrix3x3 quarter = blob.GetRotationMatrix(10);
-		Assert.Equal(-1.0, quarter[0, 1], 12);
-		Assert.Equal(1.0, quarter[1, 0], 12);
-		Assert.Equal(0.0, quarter[0, 0], 12);
-		Assert.Equal(1.0, quarter[2, 2], 12);
+		// The second key stored as -q is the same turn, and the slerp takes the shorter arc to it.
+		foreach (double sign in new[] { 1.0, -1.0 }) {
+			QuaternionAnimationBlob blob = new QuaternionAnimationBlob(Blob(2, 0, 10,
+				new double[] { 0, 0, 0, 0, 1 },
+				new double[] { 10, 0, 0, sign * h, sign * h }));
+			Matrix3x3 quarter = blob.GetRotationMatrix(10);
+			Assert.Equal(-1.0, quarter[0, 1], 12);
+			Assert.Equal(1.0, quarter[1, 0], 12);
+			Assert.Equal(0.0, quarter[0, 0], 12);
+			Assert.Equal(1.0, quarter[2, 2], 12);
 
-		Matrix3x3 half = blob.GetRotationMatrix(5);
-		Assert.Equal(h, half[0, 0], 12);
-		Assert.Equal(h, half[1, 0], 12);
-		Assert.Equal(-h, half[0, 1], 12);
+			Matrix3x3 half = blob.GetRotationMatrix(5);
+			Assert.Equal(h, half[0, 0], 12);
+			Assert.Equal(h, half[1, 0], 12);
+			Assert.Equal(-h, half[0, 1], 12);
+		}
 	}
 }

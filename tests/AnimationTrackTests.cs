@@ -43,6 +43,15 @@ public class AnimationTrackTests {
 		SpatialTrack copy = SpatialTrack.Parse(XmlElement.Parse(Written(w => track.WriteToXml(w, 0, "straight"))));
 		Assert.Equal(new[] { 0.0, 10.0, 20.0 }, copy.keyFrames.Keys);
 		Assert.Equal(Position(track, 7.5).x, Position(copy, 7.5).x, 12);
+
+		// A curve a quarter of the way between two keys 2 s apart: the cubic Hermite value, with
+		// the velocities scaled by the interval as tangents.
+		SpatialTrack curve = SpatialTrack.Parse(XmlElement.Parse("<spatialTrack>"
+			+ "<keyFrame time=\"0\"><position position=\"0, 0, 0\"/><velocity velocity=\"0, 2, 0\"/></keyFrame>"
+			+ "<keyFrame time=\"2\"><position position=\"4, 0, 0\"/><velocity velocity=\"0, -2, 0\"/></keyFrame></spatialTrack>"));
+		double s = 0.25, h10 = s * s * s - 2 * s * s + s, h01 = 3 * s * s - 2 * s * s * s, h11 = s * s * s - s * s;
+		Assert.Equal(4 * h01, Position(curve, 0.5).x, 9);
+		Assert.Equal(2 * 2 * h10 + 2 * -2 * h11, Position(curve, 0.5).y, 9);
 	}
 
 	[Fact]
@@ -90,13 +99,14 @@ public class AnimationTrackTests {
 		OrientationTrack track = OrientationTrack.Parse(XmlElement.Parse("<orientationTrack>"
 			+ "<keyFrame time=\"0\"><orientation quaternion=\"0, 0, 0, 1\"/></keyFrame>"
 			+ "<keyFrame time=\"10\"><orientation eulerAngles=\"0, 90, 0\"/></keyFrame>"
-			+ "<keyFrame time=\"20\"><orientation><transform type=\"LookAtFrame\" target=\"look target\"/></orientation></keyFrame>"
+			+ "<keyFrame time=\"20\"><orientation eulerAngles=\"0, 0, 90\"><transform type=\"LookAtFrame\" target=\"look target\"/></orientation></keyFrame>"
 			+ "</orientationTrack>"));
+		// The look-at key faces +x, then turns by its own roll of 90° about the view axis.
 		// t = 0.25 eases to 0.15625 of the 90° turn.
 		track.GetOrientation(2.5, Vector3d.zero, out Quaternion eased);
 		Assert.Equal(Math.Sin(90 * 0.15625 / 2 * Math.PI / 180), eased.y, 5);
 		track.GetOrientation(30, new Vector3d(0, 0, 0), out Quaternion facing);
-		Assert.Equal((0f, 0.7071f, 0f, 0.7071f), ((float)Math.Round(facing.x, 4), (float)Math.Round(facing.y, 4), (float)Math.Round(facing.z, 4), (float)Math.Round(facing.w, 4)));
+		Assert.Equal((0.5f, 0.5f, 0.5f, 0.5f), ((float)Math.Round(facing.x, 4), (float)Math.Round(facing.y, 4), (float)Math.Round(facing.z, 4), (float)Math.Round(facing.w, 4)));
 		OrientationTrack copy = OrientationTrack.Parse(XmlElement.Parse(Written(w => track.WriteToXml(w, 0, "look"))));
 		copy.GetOrientation(30, Vector3d.zero, out Quaternion copied);
 		Assert.Equal(facing, copied);
@@ -117,8 +127,10 @@ public class AnimationTrackTests {
 
 	[Fact]
 	public void AnimationTrackStateComesFromItsTracksOrTheDefaults() {
+		// Seen from the track's own position at 5 s, (5, 0, 0), the target lies along -z: a half turn about y.
+		new SystemObject("state target", null) { localPosition = new Vector3d(5, 0, -10) };
 		AnimationTrack track = new AnimationTrack(SpatialTrack.Parse(XmlElement.Parse(StraightTrack)),
-			OrientationTrack.Parse(XmlElement.Parse("<orientationTrack><keyFrame time=\"0\"><orientation quaternion=\"0, 1, 0, 0\"/></keyFrame></orientationTrack>")),
+			OrientationTrack.Parse(XmlElement.Parse("<orientationTrack><keyFrame time=\"0\"><orientation><transform type=\"LookAtFrame\" target=\"state target\"/></orientation></keyFrame></orientationTrack>")),
 			TimeTrack.Parse(XmlElement.Parse("<timeTrack><keyFrame time=\"0\"><time j2000=\"0\"/></keyFrame><keyFrame time=\"10\"><time j2000=\"100\"/></keyFrame></timeTrack>")));
 		track.GetState(5, out Vector3d position, out Vector3d velocity, out Quaternion orientation, out double j2000);
 		Assert.Equal((5.0, 1.0, 1f, 50.0), (Math.Round(position.x, 9), Math.Round(velocity.x, 9), orientation.y, j2000));

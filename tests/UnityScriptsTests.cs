@@ -41,6 +41,15 @@ public class UnityScriptsTests {
 		Assert.Equal((texture.width, texture.height, texture.antiAliasing, texture.wrapMode), (copy.width, copy.height, copy.antiAliasing, copy.wrapMode));
 		OmnityUnity.DestroyTexture(ref copy);
 		Assert.Null(copy);
+
+		Material flip = null;
+		OmnityUnity.CreateShaderIfNeeded(ref flip, "VideoFlipShader");
+		Material kept = flip;
+		OmnityUnity.CreateShaderIfNeeded(ref flip, "Unlit");
+		Assert.Same(kept, flip);
+		Assert.Equal("VideoFlipShader", flip.shader.name);
+		OmnityUnity.DestroyShader(ref flip);
+		Assert.Null(flip);
 	}
 
 	[Fact]
