@@ -1,7 +1,7 @@
 // Stand-in for the AVPro Video plug-in's player (RenderHeads.Media.AVProVideo): no decoder. It
 // reads a file's duration and frame size with TagLibSharp, becomes ready on its next Update after
-// the open, runs a clock with the host's frames while playing, loops or raises FinishedPlaying at the end, and gives a blank frame-sized
-// texture. Only the members that the project calls.
+// the open, runs a clock with the host's frames while playing, loops or raises FinishedPlaying at
+// the end, and gives a blank frame-sized texture. Only the members that the project calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
