@@ -20,7 +20,7 @@ public class MetaDatabaseTests {
 			}
 			foreach ((string id, string name, string host, double x, double y) in new[] {
 				("KOI-1", "Kepler Alpha", "SUN-A", 1.0, 2.0), ("KOI-22", "Kepler Beta", "SUN-A", 4.0, 6.0),
-				("KOI-22", "Kepler Twin", "SUN-A", 0.0, 0.0), ("KOI-333", "Custom World", "SUN-B", 0.0, 0.0) }) {
+				("KOI-22", "Kepler Twin", "SUN-A", 0.0, 0.0), ("KOI-333", "Custom World", "SUN-B", 1.5, 2.0) }) {
 				Text(id); Text(name); Text(host);
 				w.Write(x); w.Write(y); w.Write(3.0);
 				Text(name + " b");
@@ -43,8 +43,16 @@ public class MetaDatabaseTests {
 		Assert.Equal("Kepler Beta", db.Get("koi-22")["displayName"]);
 		Assert.Equal("KOI-1", db.Get("KEPLER ALPHA")["id"]);
 		Assert.Equal(0.20, db.Get("KEPLER-16-B")["st_mass"]);
-		Assert.Null(db.Get("KEPLER-16-B".ToLower()));
+		Assert.Equal("bin_KEPLER-16-B", db.Get("Kepler-16-B")["id"]);
 		Assert.Equal("5", db.DistanceBetweenTwoDBEntries("KOI-1", "KOI-22"));
+
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try {
+			Assert.Equal("0.5", db.DistanceBetweenTwoDBEntries("KOI-1", "KOI-333"));
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
@@ -118,7 +126,7 @@ public class MetaDatabaseTests {
 		db.Print(folder);
 		string report = File.ReadAllText(Path.Combine(folder, "databaseprint.txt"));
 		Assert.Contains("displayName=Kepler Alpha", report);
-		Assert.Contains("st_color=RGBA(255.000, 200.000, 0.000, 1.000)", report);
+		Assert.Contains("st_color=RGBA(1.000, 0.784, 0.000, 1.000)", report);
 		Assert.Contains("Max Length = 7 AVG(18, 3) = 6", report);
 		Assert.Equal(new[] { "KOI-333" }, report.Split('\n').Where(l => l.Contains("More than avarage")).Select(l => l.Split('=')[1]));
 	}

@@ -41,6 +41,10 @@ public class OrbitLineTests {
 		Assert.True(((Vector3d)mesh.vertices[0]).magnitude < 1.0);
 		foreach (Vector3 vertex in mesh.vertices) Assert.Equal(7000, FromParent(vertex), 0);
 		Assert.Equal(0.4f, mesh.colors[15].a, 2);
+
+		// A script raising the segment count gets a longer line on the next frame.
+		orbit.line.segments = 12;
+		Assert.Equal(24, Frames(orbit, 1).vertices.Length);
 	}
 
 	[Fact]

@@ -61,7 +61,11 @@ namespace Explorer.Objects {
         [ExposedMember]
         public int segments {
             get { return _segments; }
-            set { _segments = value; }
+            set {
+                _segments = value;
+                vertices = new Vector3[value * 2];
+                colors = new Color[vertices.Length];
+            }
         }
 
         [ExposedMember]

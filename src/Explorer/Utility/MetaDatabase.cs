@@ -4,6 +4,7 @@ using System.Linq;
 using Common;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -140,9 +141,8 @@ namespace Explorer.Utility {
 				}
 			}
 			// Reached only when no catalogue row matched; the stars database then builds the
-			// Kepler-16 entries in code. The Contains test is case-sensitive, so only upper-case
-			// names reach it.
-			if (!name.Contains("exo") && name.Contains("KEPLER-16") && this.id == "stars") {
+			// Kepler-16 entries in code. The name is matched in upper case, as the rows are.
+			if (!name.Contains("exo") && name.ToUpper().Contains("KEPLER-16") && this.id == "stars") {
 				DynamicObject kepler = new DynamicObject();
 				kepler.GetDictionary().Add("commonName", string.Empty);
 				kepler.GetDictionary().Add("has_commonName", false);
@@ -150,7 +150,7 @@ namespace Explorer.Utility {
 				kepler.GetDictionary().Add("starColor", "orange star");
 
 				// Checked before the switch, so "bin_KEPLER-16-B" also gets the 0.20 mass.
-				if (name.Contains("KEPLER-16-B")) {
+				if (name.ToUpper().Contains("KEPLER-16-B")) {
 					kepler.GetDictionary().Add("st_mass", 0.20);
 				} else {
 					kepler.GetDictionary().Add("st_mass", 0.69);
@@ -169,7 +169,7 @@ namespace Explorer.Utility {
 				kepler.GetDictionary().Add("system_radius", 2635916760.0);
 				// Names that contain KEPLER-16 but match no case get an object with no id,
 				// displayName, mass, radius or color.
-				switch (name) {
+				switch (name.ToUpper()) {
 					case "KEPLER-16": {
 							kepler.GetDictionary().Add("id", "KEPLER-16");
 							kepler.GetDictionary().Add("alt_name", "Kepler-16");
@@ -180,7 +180,7 @@ namespace Explorer.Utility {
 							break;
 						}
 					case "KEPLER-16-A":
-					case "bin_KEPLER-16-A": {
+					case "BIN_KEPLER-16-A": {
 							kepler.GetDictionary().Add("id", "bin_KEPLER-16-A");
 							kepler.GetDictionary().Add("alt_name", "KEPLER-16-A");
 							kepler.GetDictionary().Add("displayName", "KEPLER-16-A");
@@ -190,7 +190,7 @@ namespace Explorer.Utility {
 							break;
 						}
 					case "KEPLER-16-B":
-					case "bin_KEPLER-16-B": {
+					case "BIN_KEPLER-16-B": {
 							kepler.GetDictionary().Add("id", "bin_KEPLER-16-B");
 							kepler.GetDictionary().Add("alt_name", "KEPLER-16-B");
 							kepler.GetDictionary().Add("displayName", "KEPLER-16-B");
@@ -284,18 +284,17 @@ namespace Explorer.Utility {
 			value1 = value1.Replace("(", string.Empty);
 			value1 = value1.Replace(")", string.Empty);
 			value1 = value1.Replace(" ", string.Empty);
-			// Parses the position's ToString text "(x, y, z)". float.Parse uses the current
-			// culture, so a locale with a comma decimal separator breaks the split. Float
-			// precision also loses detail at positions around 1e15.
+			// Parses the position's ToString text "(x, y, z)", written in the invariant culture,
+			// into doubles, which keep their detail at positions around 1e15.
 			string[] parsedVals = value1.Split(',');
-			Vector3 positionFrom = new Vector3(float.Parse(parsedVals[0]), float.Parse(parsedVals[1]), float.Parse(parsedVals[2]));
+			Vector3d positionFrom = new Vector3d(double.Parse(parsedVals[0], CultureInfo.InvariantCulture), double.Parse(parsedVals[1], CultureInfo.InvariantCulture), double.Parse(parsedVals[2], CultureInfo.InvariantCulture));
 			string value2 = dbEntryTo.GetAttribute("position").ToString();
 			value2 = value2.Replace("(", string.Empty);
 			value2 = value2.Replace(")", string.Empty);
 			value2 = value2.Replace(" ", string.Empty);
 			string[] parsedVals2 = value2.Split(',');
-			Vector3 positionTo = new Vector3(float.Parse(parsedVals2[0]), float.Parse(parsedVals2[1]), float.Parse(parsedVals2[2]));
-			string distance = Vector3.Distance(positionFrom, positionTo).ToString();
+			Vector3d positionTo = new Vector3d(double.Parse(parsedVals2[0], CultureInfo.InvariantCulture), double.Parse(parsedVals2[1], CultureInfo.InvariantCulture), double.Parse(parsedVals2[2], CultureInfo.InvariantCulture));
+			string distance = (positionTo - positionFrom).magnitude.ToString(CultureInfo.InvariantCulture);
 			return distance;
 		}
 
@@ -627,9 +626,9 @@ namespace Explorer.Utility {
 						obj[h.name] = new RotationQuaternion(reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble(), reader.ReadDouble());
 						break;
 					case 11:
-						// The Color constructor takes floats from 0 to 1, so byte values up to 255
-						// pass through unscaled.
-						obj[h.name] = new Color(reader.ReadByte(), reader.ReadByte(), reader.ReadByte());
+						// The Color constructor takes floats from 0 to 1, so the byte channels are
+						// scaled down from 255.
+						obj[h.name] = new Color(reader.ReadByte() / 255f, reader.ReadByte() / 255f, reader.ReadByte() / 255f);
 						break;
 					case 12:
 						obj[h.name] = reader.ReadByte() != 0 ? true : false;

@@ -1,4 +1,5 @@
 using Ranger;
+using System.Globalization;
 using System.IO;
 
 namespace Precise.Animation {
@@ -32,9 +33,9 @@ namespace Precise.Animation {
 				} else if (header.StartsWith("'data_point_count',")) {
 					dataPointCount = int.Parse(header.Remove(0, "'data_point_count',".Length));
 				} else if (header.StartsWith("'start_time_j2000',")) {
-					startTime = double.Parse(header.Remove(0, "'start_time_j2000',".Length));
+					startTime = double.Parse(header.Remove(0, "'start_time_j2000',".Length), CultureInfo.InvariantCulture);
 				} else if (header.StartsWith("'end_time_j2000',")) {
-					endTime = double.Parse(header.Remove(0, "'end_time_j2000',".Length));
+					endTime = double.Parse(header.Remove(0, "'end_time_j2000',".Length), CultureInfo.InvariantCulture);
 				}
 			}
 
