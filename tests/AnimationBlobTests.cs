@@ -56,14 +56,10 @@ public class AnimationBlobTests {
 
 	[Fact]
 	public void FractionalHeaderTimesReadTheSameUnderACommaLocale() {
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-		try {
+		CommaLocale.Run(() => {
 			PositionVelocityAnimationBlob blob = new PositionVelocityAnimationBlob(new MemoryStream(Encoding.UTF8.GetBytes("'start_time_j2000',0.5\n'end_time_j2000',10.25\n\n")));
 			Assert.Equal((0.5, 10.25), (blob.startTime, blob.endTime));
-		} finally {
-			System.Globalization.CultureInfo.CurrentCulture = culture;
-		}
+		});
 	}
 
 	[Fact]

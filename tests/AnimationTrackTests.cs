@@ -126,6 +126,17 @@ public class AnimationTrackTests {
 	}
 
 	[Fact]
+	public void TracksAreWrittenTheSameUnderACommaLocale() {
+		SpatialTrack spatial = SpatialTrack.Parse(XmlElement.Parse("<spatialTrack><keyFrame time=\"0.5\"><position position=\"1.5, 0, 0\"/><velocity velocity=\"0.25, 0, 0\"/></keyFrame></spatialTrack>"));
+		OrientationTrack orientation = OrientationTrack.Parse(XmlElement.Parse("<orientationTrack><keyFrame time=\"0.5\"><orientation quaternion=\"0, 0.6, 0, 0.8\"/></keyFrame></orientationTrack>"));
+		TimeTrack time = TimeTrack.Parse(XmlElement.Parse("<timeTrack><keyFrame time=\"0.5\"><time j2000=\"1.25\"/></keyFrame></timeTrack>"));
+		Action<StringWriter> write = w => { spatial.WriteToXml(w, 0, "s"); orientation.WriteToXml(w, 0, "o"); time.WriteToXml(w, 0, "t"); };
+		string invariant = Written(write);
+		CommaLocale.Run(() => Assert.Equal(invariant, Written(write)));
+		Assert.Contains("<keyFrame time=\"0.5\">", invariant);
+	}
+
+	[Fact]
 	public void AnimationTrackStateComesFromItsTracksOrTheDefaults() {
 		// Seen from the track's own position at 5 s, (5, 0, 0), the target lies along -z: a half turn about y.
 		new SystemObject("state target", null) { localPosition = new Vector3d(5, 0, -10) };

@@ -46,13 +46,7 @@ public class MetaDatabaseTests {
 		Assert.Equal("bin_KEPLER-16-B", db.Get("Kepler-16-B")["id"]);
 		Assert.Equal("5", db.DistanceBetweenTwoDBEntries("KOI-1", "KOI-22"));
 
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-		try {
-			Assert.Equal("0.5", db.DistanceBetweenTwoDBEntries("KOI-1", "KOI-333"));
-		} finally {
-			System.Globalization.CultureInfo.CurrentCulture = culture;
-		}
+		CommaLocale.Run(() => Assert.Equal("0.5", db.DistanceBetweenTwoDBEntries("KOI-1", "KOI-333")));
 	}
 
 	[Fact]

@@ -72,7 +72,7 @@ public class OrientationKey
 		
 		// Written as a quaternion in x, y, z, w order, even if the key was originally read from
 		// Euler angles.
-		writer.Write( "<orientation quaternion=\"" + orientation.x + ", " + orientation.y + ", " + orientation.z + ", " + orientation.w +"\"" );
+		writer.Write( string.Format( System.Globalization.CultureInfo.InvariantCulture, "<orientation quaternion=\"{0}, {1}, {2}, {3}\"", orientation.x, orientation.y, orientation.z, orientation.w ) );
 
 		if( transform != null )
 		{
@@ -132,7 +132,7 @@ public class TimeKey
 		writer.Write( indent );
 
 		// Always written as j2000, whichever attribute the value was read from.
-		writer.Write( "<time j2000=\"" + time + "\"/>" );
+		writer.Write( "<time j2000=\"" + time.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "\"/>" );
 		writer.WriteLine();
 	}
 

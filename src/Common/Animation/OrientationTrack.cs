@@ -131,7 +131,7 @@ namespace Common.Animation
 				var time = _keyFrames.Keys[i];
 				var key = _keyFrames.Values[i];
 				writer.Write( indent + "\t" );
-				writer.Write( "<keyFrame time=\"" + time + "\">" );
+				writer.Write( "<keyFrame time=\"" + time.ToString( System.Globalization.CultureInfo.InvariantCulture ) + "\">" );
 				writer.WriteLine();
 
 				if( key != null )

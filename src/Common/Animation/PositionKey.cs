@@ -75,7 +75,7 @@ public class PositionKey
 		writer.Write( indent );
 
 		// Vector components are written in the same comma-separated form that Parse reads back.
-		writer.Write( "<position position=\"" + position.x + ", " + position.y + ", " + position.z + "\"" );
+		writer.Write( string.Format( System.Globalization.CultureInfo.InvariantCulture, "<position position=\"{0}, {1}, {2}\"", position.x, position.y, position.z ) );
 
 		// A transform is written as a child element, so the position element then needs an
 		// explicit closing tag.

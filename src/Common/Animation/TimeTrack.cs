@@ -75,7 +75,7 @@ namespace Common.Animation
 			for( int i = 0; i < numOfKeyFrames; i++ )
 			{
 				writer.Write( indent + "\t" );
-				writer.Write( "<keyFrame time=\"" + _keyFrames.Keys[i] + "\">" );
+				writer.Write( "<keyFrame time=\"" + _keyFrames.Keys[i].ToString( System.Globalization.CultureInfo.InvariantCulture ) + "\">" );
 				writer.WriteLine();
 				_keyFrames.Values[i].WriteToXml( writer, depth + 2 );
 				writer.Write( indent + "\t" );

@@ -71,7 +71,7 @@ public class VelocityKey
 		writer.Write( indent );
 
 		// Vector components are written in the same comma-separated form that Parse reads back.
-		writer.Write( "<velocity velocity=\"" + velocity.x + ", " + velocity.y + ", " + velocity.z + "\"" );
+		writer.Write( string.Format( System.Globalization.CultureInfo.InvariantCulture, "<velocity velocity=\"{0}, {1}, {2}\"", velocity.x, velocity.y, velocity.z ) );
 
 		// A transform is written as a child element, so the velocity element then needs an
 		// explicit closing tag.
