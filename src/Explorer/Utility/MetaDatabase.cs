@@ -294,8 +294,7 @@ namespace Explorer.Utility {
 			value2 = value2.Replace(" ", string.Empty);
 			string[] parsedVals2 = value2.Split(',');
 			Vector3d positionTo = new Vector3d(double.Parse(parsedVals2[0], CultureInfo.InvariantCulture), double.Parse(parsedVals2[1], CultureInfo.InvariantCulture), double.Parse(parsedVals2[2], CultureInfo.InvariantCulture));
-			string distance = (positionTo - positionFrom).magnitude.ToString(CultureInfo.InvariantCulture);
-			return distance;
+			return (positionTo - positionFrom).magnitude.ToString(CultureInfo.InvariantCulture);
 		}
 
 		[ExposedFunction]
@@ -328,10 +327,9 @@ namespace Explorer.Utility {
 				// Tries the name as given, then lower case, then upper case; each attempt may add
 				// a cache entry.
 				if (Get(objName) != null || Get(objName.ToLower()) != null || Get(objName.ToUpper()) != null) {
-					string shader = "<shader name=\"Explorer/Exoplanet\" ><float name=\"_BaseMapCrossFade\" value=\"0.0\" /> <color name=\"_StarLightColor\" value=\"" +
+					return "<shader name=\"Explorer/Exoplanet\" ><float name=\"_BaseMapCrossFade\" value=\"0.0\" /> <color name=\"_StarLightColor\" value=\"" +
 						starColor.r + ", " + starColor.g + ", " + starColor.b +
 						"\" /></shader> <textureSet targetPropertyName=\"_BaseMap1\" source=\"images\" baseUrl=\"" + textureUrl + "\" urlExtension=\".png\" /> ";
-					return shader;
 				}
 				UnityEngine.Debug.Log("Planet entry " + objName + " does not exist (custom texture");
 			} else {
@@ -365,8 +363,7 @@ namespace Explorer.Utility {
 					planetType = "DesertNoAtmos";
 				}
 				builder.BuildShaderString(planetType, starColor);
-				string output = builder.output;
-				return output;
+				return builder.output;
 			}
 			// Reached only when a custom entry is missing.
 			return string.Empty;
@@ -507,24 +504,24 @@ namespace Explorer.Utility {
 			if(VERSION=="NEW") {
 				// Both formats use the same magic constant; NEW stores it in 8 bytes and the old
 				// format in 4.
-				if((long)reader.ReadInt64() != MAGIC) {
+				if(reader.ReadInt64() != MAGIC) {
 					throw new System.ApplicationException("Invalid MetaDatabase magic number");
 				}
 			} else {
-				if((uint)reader.ReadUInt32() != MAGIC) {
+				if(reader.ReadUInt32() != MAGIC) {
 					throw new System.ApplicationException("Invalid MetaDatabase magic number");
 				}
 			}
-			int nHeaders = (int)reader.ReadUInt16();
+			int nHeaders = reader.ReadUInt16();
 			while(nHeaders-- != 0) {
 				Header header = new Header();
 				if(VERSION=="NEW") {
 					header.type = reader.ReadInt16();
-					int nameLength = (int)reader.ReadUInt16();
+					int nameLength = reader.ReadUInt16();
 					header.name = new string(reader.ReadChars(nameLength));
 				} else {
 					header.type = reader.ReadSByte();
-					header.name = Encoding.UTF8.GetString(reader.ReadBytes((int)reader.ReadByte()));
+					header.name = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadByte()));
 				}
 				// A negative type marks an indexed column. The sign is removed to get the real
 				// type, and an index keyed on the column's values is built as rows load.
@@ -542,7 +539,7 @@ namespace Explorer.Utility {
 			while(reader.PeekChar() != -1) {
 				DynamicObject obj = new DynamicObject();
 				if(VERSION=="NEW") {
-					length = (int)reader.ReadUInt16();
+					length = reader.ReadUInt16();
 					obj["id"] = new string(reader.ReadChars(length));
 					obj["id"] = obj["id"].ToString().ToUpper();
 					// Planet ids get the exo_ prefix, which keeps them apart from star ids; Get's
@@ -552,7 +549,7 @@ namespace Explorer.Utility {
 						obj["id"] = "exo_"+obj["id"];
 					}
 				} else {
-					obj["id"] = Encoding.UTF8.GetString(reader.ReadBytes((int)reader.ReadByte()));
+					obj["id"] = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadByte()));
 				}
 				// Values are read in header order; a type mismatch with the file misaligns every
 				// later field.
@@ -563,7 +560,7 @@ namespace Explorer.Utility {
 						break;
 					case 1:
 						if(VERSION=="NEW") {
-							length = (int)reader.ReadUInt16();
+							length = reader.ReadUInt16();
 							// The empty string assigned here is always overwritten by the read
 							// below; reading zero characters also yields an empty string.
 							if(length < 1)
@@ -586,7 +583,7 @@ namespace Explorer.Utility {
 						break;
 					case 2:
 						if(VERSION=="NEW") {
-							length = (int)reader.ReadUInt16();
+							length = reader.ReadUInt16();
 							if(length < 1)
 							{
 								obj[h.name] = string.Empty;
@@ -631,7 +628,7 @@ namespace Explorer.Utility {
 						obj[h.name] = new Color(reader.ReadByte() / 255f, reader.ReadByte() / 255f, reader.ReadByte() / 255f);
 						break;
 					case 12:
-						obj[h.name] = reader.ReadByte() != 0 ? true : false;
+						obj[h.name] = reader.ReadByte() != 0;
 						break;
 					default:
 						throw new System.ApplicationException("Unsupported MetaDatabase header type: " + h.type);
