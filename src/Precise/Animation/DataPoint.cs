@@ -27,12 +27,11 @@ namespace Precise.Animation {
 		/// Seven little-endian doubles in this order: time, x, y, z, vx, vy, vz.
 		/// </summary>
 		public static PositionVelocityDataPoint FromBinaryStream(BinaryReader binReader) {
-			PositionVelocityDataPoint pvdp = new PositionVelocityDataPoint(
+			return new PositionVelocityDataPoint(
 				binReader.ReadDouble(),
 				binReader.ReadDouble(), binReader.ReadDouble(), binReader.ReadDouble(),
 				binReader.ReadDouble(), binReader.ReadDouble(), binReader.ReadDouble()
 				);
-			return pvdp;
 		}
 
 		public override string ToString() {
@@ -53,11 +52,10 @@ namespace Precise.Animation {
 		/// Five doubles in this order: time, x, y, z, w. Double4 keeps the same x, y, z, w order.
 		/// </summary>
 		public static QuaternionDataPoint FromBinaryStream(BinaryReader binReader) {
-			QuaternionDataPoint qdp = new QuaternionDataPoint(
+			return new QuaternionDataPoint(
 				binReader.ReadDouble(),
 				binReader.ReadDouble(), binReader.ReadDouble(), binReader.ReadDouble(), binReader.ReadDouble()
 				);
-			return qdp;
 		}
 
 		public override string ToString() {

@@ -42,15 +42,13 @@ namespace Precise.Animation {
 				PositionVelocityDataPoint beforePVDP = before as PositionVelocityDataPoint;
 				PositionVelocityDataPoint afterPVDP = after as PositionVelocityDataPoint;
 
-				Double3 pos = CubicHermiteSpline.StaticInterpolate(
+				return CubicHermiteSpline.StaticInterpolate(
 					beforePVDP.position,
 					beforePVDP.velocity * timeInUnits,
 					afterPVDP.position,
 					afterPVDP.velocity * timeInUnits,
 					lerpValue
 					);
-
-				return pos;
 			}
 		}
 
@@ -70,9 +68,7 @@ namespace Precise.Animation {
 
 				// Velocity is interpolated linearly, not taken as the derivative of the Hermite
 				// position, so the two can disagree slightly between samples.
-				Double3 lerpVelo = Double3.Lerp(beforePVDP.velocity, afterPVDP.velocity, lerpValue);
-
-				return lerpVelo;
+				return Double3.Lerp(beforePVDP.velocity, afterPVDP.velocity, lerpValue);
 			}
 		}
 	}

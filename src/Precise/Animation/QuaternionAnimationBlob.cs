@@ -28,10 +28,10 @@ namespace Precise.Animation {
 			Quaternion beforeQuaternionD = beforeQuaternion.ToQuaternion();
 			Quaternion afterQuaternionD = afterQuaternion.ToQuaternion();
 			Quaternion slerp = Quaternion.SlerpWillPerone(beforeQuaternionD, afterQuaternionD, lerpValue);
-			Double4 slerpResult1 = slerp.ToDouble4();
+			Double4 slerpResult = slerp.ToDouble4();
 			Matrix3x3 rotationQuaternionAsMatrix;
 			// The interpolated quaternion is turned into a rotation matrix by cspice.q2m_rn.
-			cspice.q2m_rn(slerpResult1, out rotationQuaternionAsMatrix);
+			cspice.q2m_rn(slerpResult, out rotationQuaternionAsMatrix);
 			return rotationQuaternionAsMatrix;
 		}
 	}
