@@ -200,7 +200,7 @@ namespace Explorer.Objects {
 
                         for (int i = 0; i < _segments; i++) {
                             // Bias around periapsis.
-                            double theta = Math.PI * (1.0 - Math.Cos((double)i / (double)_segments * Math.PI)) + orbit.theta;
+                            double theta = Math.PI * (1.0 - Math.Cos((double)i / _segments * Math.PI)) + orbit.theta;
 
                             // Vertices are relative to this body, not the parent, in every
                             // branch.
@@ -209,10 +209,10 @@ namespace Explorer.Objects {
 
                             if (orbitType == "keplerian") {
                                 newposition += orbit.EllipticalRadialVectorFromKeplerianOrbit(keplerianOrbit, theta);
-                                ix = (float)i / (float)_segments;
+                                ix = (float)i / _segments;
                             } else {
                                 newposition += orbit.EllipticalRadialVectorFromGeometricAngle(theta);
-                                ix = (float)i / (float)_segments;
+                                ix = (float)i / _segments;
                             }
                             vertices[i * 2] = newposition;
                             colors[i * 2] = color;
@@ -246,7 +246,7 @@ namespace Explorer.Objects {
 
                             vertices[i * 2] = newposition;
                             colors[i * 2] = color;
-                            colors[i * 2].a *= (float)i / (float)_segments;
+                            colors[i * 2].a *= (float)i / _segments;
                             if (i > 0) {
                                 vertices[i * 2 - 1] = vertices[i * 2];
                                 colors[i * 2 - 1] = colors[i * 2];
@@ -273,7 +273,7 @@ namespace Explorer.Objects {
                             }
                             vertices[i * 2] = newposition;
                             colors[i * 2] = color;
-                            colors[i * 2].a *= (float)i / (float)_segments;
+                            colors[i * 2].a *= (float)i / _segments;
                             if (i > 0) {
                                 vertices[i * 2 - 1] = vertices[i * 2];
                                 colors[i * 2 - 1] = colors[i * 2];

@@ -414,17 +414,17 @@ namespace Explorer.Objects
 		public override void PostCameraUpdate(Explorer.Camera.Camera explorerCamera)
 		{
 			float deltaTime = Common.Time.DeltaTimeManager.dt;
-			bool fov = explorerCamera.settings.doShowViewFrustums;
+			bool showFrustum = explorerCamera.settings.doShowViewFrustums;
 			// The frustum fades out whenever the parent is inactive, suppressed for this camera,
 			// or this component is not rendered or active.
 			if(!parent.animationIsActive || parent.isSuppressed[explorerCamera] || !doRender || !isActive)
-				fov = false;
+				showFrustum = false;
 
 			Color targetColor = color;
 			// Alpha is kept per camera, so each camera fades independently from its own last
 			// value.
 			targetColor.a = alpha[explorerCamera];
-			if(fov)
+			if(showFrustum)
 			{
 				lineMesh.enabled = true;
 				// Exponential approach to the configured alpha; with fadeSpeed 10 and dt 0.016
