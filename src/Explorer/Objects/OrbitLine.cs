@@ -48,20 +48,18 @@ namespace Explorer.Objects {
         private WeakSystemObject _orbitParent;
 
         public OrbitLine(SystemObject parent, string id, int segments) : base(parent, id) {
-            _segments = segments;
+            this.segments = segments;
             alpha = new DependentState<float>(0f);
             orbit = new OsculatingOrbit();
             lineMesh = new LineMesh(parent, parent.id + " orbit line");
-            // Two vertices per segment: the mesh is drawn as separate line pieces, each point
-            // repeated as end of one piece and start of the next.
-            vertices = new Vector3[segments * 2];
-            colors = new Color[vertices.Length];
         }
 
         [ExposedMember]
         public int segments {
             get { return _segments; }
             set {
+                // Two vertices per segment: the mesh is drawn as separate line pieces, each point
+                // repeated as end of one piece and start of the next.
                 _segments = value;
                 vertices = new Vector3[value * 2];
                 colors = new Color[vertices.Length];
